@@ -73,6 +73,13 @@ namespace VacuumShaders.MeshMaterializer
 
 		public delegate void ProgressFunction(string _name, float _value);
 
+		static MMData_MeshDisplace mmMeshDisplace;
+		static MMData_Lightmap mmLightmap;
+		static MMData_IndirectLighting mmIndirectLighting;
+		static MMData_AmbientOcclusion mmAmbientOcclusion;
+		static GameObject occlusionGO;
+		static ProgressFunction callback;
+
 		#region GENERATORS
 
 		/// <summary>
