@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine), not the engine itself: it renders nothing. A camera
 // keeps its settings and only clears its target; shaders are found by name and never run.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -32,7 +35,7 @@ namespace UnityEngine
 		{
 			if(clearFlags == CameraClearFlags.SolidColor && targetTexture != null)
 			{
-				System.Array.Fill(targetTexture.texels, backgroundColor);
+				Array.Fill(targetTexture.texels, backgroundColor);
 			}
 			gameObject.SendMessage("OnPostRender");
 		}
@@ -40,8 +43,17 @@ namespace UnityEngine
 
 	public sealed class Shader : Object
 	{
+		/// <summary>
+		/// Finds a shader as Unity finds a project's shaders: by the name that a .shader file
+		/// shipped beside the program declares; null when none does.
+		/// </summary>
 		public static Shader Find(string name)
 		{
+			foreach(string file in Directory.EnumerateFiles(AppContext.BaseDirectory, "*.shader", SearchOption.AllDirectories))
+			{
+				Match declaration = Regex.Match(File.ReadAllText(file), "^\\s*Shader\\s+\"([^\"]*)\"", RegexOptions.Multiline);
+				if(declaration.Success && declaration.Groups[1].Value == name) return new Shader { name = name };
+			}
 			return null;
 		}
 	}
