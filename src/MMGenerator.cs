@@ -187,6 +187,7 @@ namespace VacuumShaders.MeshMaterializer
 			RenderTexture.active = null;
 			cam.targetTexture = null;
 			rt.Release();
+			UnityEngine.Object.DestroyImmediate(rt);
 			rt = null;
 			
 			RenderTexture.active = oldRT;
@@ -210,19 +211,18 @@ namespace VacuumShaders.MeshMaterializer
 		}
 
 		/// <summary>
-		/// Copies one mip level into a new uncompressed texture. Pow2 maps a power-of-two size to
-		/// its exponent, so 256 wide at mip 2 gives 8-2=6, a 64-pixel width. Exponents below zero
-		/// clamp to 0, a size of 1.
+		/// Copies one mip level into a new uncompressed texture. Each side halves per level, so
+		/// 256 wide at mip 2 gives 64 and 300 wide gives 75. Sizes below 1 clamp to 1.
 		/// </summary>
 		static Texture2D GetTextureByMipmap(Texture2D _srcTexture, int _mipmap)
 		{
-			int w = Pow2(_srcTexture.width) - _mipmap;
-			int h = Pow2(_srcTexture.height) - _mipmap;
+			int w = _srcTexture.width >> _mipmap;
+			int h = _srcTexture.height >> _mipmap;
 			
-			if(w < 0) w = 0;
-			if(h < 0) h = 0;
+			if(w < 1) w = 1;
+			if(h < 1) h = 1;
 			
-			Texture2D mip = new Texture2D((int)Mathf.Pow(2,w), (int)Mathf.Pow(2,h), TextureFormat.ARGB32, false);
+			Texture2D mip = new Texture2D(w, h, TextureFormat.ARGB32, false);
 			mip.name = _srcTexture.name + "_mipmap_" + _mipmap;
 			mip.wrapMode = TextureWrapMode.Clamp;
 			mip.hideFlags = HideFlags.HideAndDontSave;
@@ -307,6 +307,7 @@ namespace VacuumShaders.MeshMaterializer
 			if(n == 0)
 			{
 				Debug.LogWarning("Terrain has no enough data for Basemap generating\n");
+				UnityEngine.Object.DestroyImmediate(basemapMaterial);
 				return;
 			}
 
