@@ -710,45 +710,6 @@ namespace VacuumShaders.MeshMaterializer
 		}
 
 		/// <summary>
-		/// Returns the exponent for powers of two from 2 to 8192; any other size, including 1 and
-		/// non-powers of two, returns 1.
-		/// </summary>
-		static int Pow2(int _value)
-		{
-			switch(_value)
-			{
-				case 2:
-					return 1;
-				case 4:
-					return 2;            
-				case 8:
-					return 3;            
-				case 16:
-					return 4;            
-				case 32:
-					return 5;            
-				case 64:
-					return 6;            
-				case 128:
-					return 7;            
-				case 256:
-					return 8;            
-				case 512:
-					return 9;            
-				case 1024:
-					return 10;            
-				case 2048:
-					return 11;            
-				case 4096:
-					return 12;            
-				case 8192:
-					return 13;            
-			}
-			
-			return 1;
-		}
-
-		/// <summary>
 		/// Removes punctuation, slashes and dots so the result can serve as an asset file name;
 		/// spaces, hyphens and underscores stay.
 		/// </summary>
