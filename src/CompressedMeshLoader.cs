@@ -108,11 +108,11 @@ namespace VacuumShaders.MeshMaterializer
 			int index = 0;
 			// The outer bound uses chunkCountHorizontal and the inner one chunkCountVertical. This
 			// matches a layout where index = column * chunkCountVertical + row.
-			for(int sy = 0; sy < chunkCountHorizontal; sy++)
+			for(int sx = 0; sx < chunkCountHorizontal; sx++)
 			{
-				for(int sx = 0; sx  < chunkCountVertical - 1; sx++)
+				for(int sy = 0; sy < chunkCountVertical - 1; sy++)
 				{
-					Combine(_childMeshFilter[index + sx].sharedMesh, _childMeshFilter[index + sx + 1].sharedMesh, true);
+					Combine(_childMeshFilter[index + sy].sharedMesh, _childMeshFilter[index + sy + 1].sharedMesh, true);
 				}
 				
 				index += chunkCountVertical;
@@ -335,11 +335,11 @@ namespace VacuumShaders.MeshMaterializer
 		private void Fix_Flat(MeshFilter[] _childMeshFilter)
 		{
 			int index = 0;
-			for(int sy = 0; sy < chunkCountHorizontal; sy++)
+			for(int sx = 0; sx < chunkCountHorizontal; sx++)
 			{
-				for(int sx = 0; sx  < chunkCountVertical - 1; sx++)
+				for(int sy = 0; sy < chunkCountVertical - 1; sy++)
 				{
-					Combine_Flat(_childMeshFilter[index + sx].sharedMesh, _childMeshFilter[index + sx + 1].sharedMesh, true);
+					Combine_Flat(_childMeshFilter[index + sy].sharedMesh, _childMeshFilter[index + sy + 1].sharedMesh, true);
 				}
 				
 				index += chunkCountVertical;
