@@ -358,7 +358,7 @@ namespace VacuumShaders.MeshMaterializer
 		}
 
 		/// <summary>
-		/// Normals and tangents are read but not returned, so only positions and UVs are stitched.
+		/// Only positions and UVs are returned, so only those are stitched.
 		/// </summary>
 		private void GetMeshData_Flat(Mesh _mesh, SIDE _side, out Vector3[] vertices, out Vector2[] uv, out Vector2[] uv2)
 		{
@@ -366,8 +366,6 @@ namespace VacuumShaders.MeshMaterializer
             Vector3[] vertSrc = _mesh.vertices;
             Vector2[] uvSrc = _mesh.uv;
             Vector2[] uv2Src = _mesh.uv2;
-            Vector3[] normalSrc = _mesh.normals;
-            Vector4[] tangentSrc = _mesh.tangents;
 
             bool isUV = (_mesh.uv != null && _mesh.uv.Length == _mesh.vertices.Length);
             bool isUV2 = (_mesh.uv2 != null && _mesh.uv2.Length == _mesh.vertices.Length);
