@@ -565,15 +565,15 @@ namespace VacuumShaders.MeshMaterializer
 			Material blurMaterial = new Material(blurShader);
 			RenderTexture rt1, rt2;
 			
-			int wDownSmaple = (int)((float)_srcTexture.width/Mathf.Pow(2, _downSample));
-			int hDownSmaple = (int)((float)_srcTexture.height/Mathf.Pow(2, _downSample));
+			int wDownSample = (int)((float)_srcTexture.width/Mathf.Pow(2, _downSample));
+			int hDownSample = (int)((float)_srcTexture.height/Mathf.Pow(2, _downSample));
 			
-			if(wDownSmaple < 4) wDownSmaple = 4;
-			if(hDownSmaple < 4) hDownSmaple = 4;
+			if(wDownSample < 4) wDownSample = 4;
+			if(hDownSample < 4) hDownSample = 4;
 			
-			rt1 = RenderTexture.GetTemporary(wDownSmaple, hDownSmaple);
+			rt1 = RenderTexture.GetTemporary(wDownSample, hDownSample);
 			rt1.wrapMode = TextureWrapMode.Clamp;
-			rt2 = RenderTexture.GetTemporary(wDownSmaple, hDownSmaple);
+			rt2 = RenderTexture.GetTemporary(wDownSample, hDownSample);
 			rt2.wrapMode = TextureWrapMode.Clamp;
 
 			Graphics.Blit(_srcTexture, rt1);
@@ -591,14 +591,14 @@ namespace VacuumShaders.MeshMaterializer
 			
 			if(_dstTexture != null)
 			{
-				_dstTexture.Resize(wDownSmaple, hDownSmaple, TextureFormat.ARGB32, false);
+				_dstTexture.Resize(wDownSample, hDownSample, TextureFormat.ARGB32, false);
 			}
 			else
 			{
-				_dstTexture = new Texture2D(wDownSmaple, hDownSmaple, TextureFormat.ARGB32, false);
+				_dstTexture = new Texture2D(wDownSample, hDownSample, TextureFormat.ARGB32, false);
 			}
 			
-			_dstTexture.ReadPixels (new Rect(0,0,wDownSmaple,hDownSmaple),0,0);
+			_dstTexture.ReadPixels (new Rect(0,0,wDownSample,hDownSample),0,0);
 			_dstTexture.Apply();
 			
 			_dstTexture.wrapMode = TextureWrapMode.Clamp;
@@ -672,29 +672,29 @@ namespace VacuumShaders.MeshMaterializer
 		/// A texture is bakeable only if it exists, the mesh has one UV per vertex, and a pixel
 		/// sample succeeds.
 		/// </summary>
-		static bool TextureCanBeBacked(Texture2D _texture, Mesh origMesh)
+		static bool TextureCanBeBaked(Texture2D _texture, Mesh origMesh)
 		{
-			bool canBeBacked = true;
+			bool canBeBaked = true;
 			
 			if(_texture == null)
 			{
-				canBeBacked = false;
+				canBeBaked = false;
 			}
 			
-			if(canBeBacked)
+			if(canBeBaked)
 			{
 				if(origMesh.uv == null || origMesh.uv.Length != origMesh.vertexCount)
 				{
-					canBeBacked = false;	 
+					canBeBaked = false;	 
 				}
 			}
 			
-			if(canBeBacked && !IsTextureReadable(_texture))
+			if(canBeBaked && !IsTextureReadable(_texture))
 			{
-				canBeBacked = false;	 
+				canBeBaked = false;	 
 			}
 			
-			if(canBeBacked)//current Unity 3.5.1f3 has issue with texture format DXT5nm, so this check is needed
+			if(canBeBaked)//current Unity 3.5.1f3 has issue with texture format DXT5nm, so this check is needed
 			{
 				try
 				{
@@ -702,11 +702,11 @@ namespace VacuumShaders.MeshMaterializer
 				}
 				catch
 				{
-					canBeBacked = false;
+					canBeBaked = false;
 				}	 
 			}
 			
-			return canBeBacked;
+			return canBeBaked;
 		}
 
 		/// <summary>
