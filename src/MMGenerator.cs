@@ -159,7 +159,7 @@ namespace VacuumShaders.MeshMaterializer
 				// Progress is reported every 100 vertices to limit callback cost.
 				if(callback != null && i % 100 == 0)
 				{
-					callback("Generating Ambient Occlusion ", (float)i/(float)_mesh.vertexCount);
+					callback("Generating Ambient Occlusion ", (float)i/_mesh.vertexCount);
 				}
 				
 				Vector3 position = _transform.TransformPoint(verts[i]);
@@ -234,7 +234,7 @@ namespace VacuumShaders.MeshMaterializer
 		static Cubemap GetTextureByMipmap(Cubemap _srcTexture, int _mipmap)
 		{			
 			// Face size halves per level but never drops below 1, e.g. 128 at mip 3 gives 16.
-			int s = Mathf.Max(1, ((int)_srcTexture.width >> _mipmap));
+			int s = Mathf.Max(1, _srcTexture.width >> _mipmap);
 			
 			Cubemap mip = new Cubemap(s, TextureFormat.ARGB32, false);
 			mip.name = _srcTexture.name + "_mipmap_" + _mipmap;
@@ -565,8 +565,8 @@ namespace VacuumShaders.MeshMaterializer
 			Material blurMaterial = new Material(blurShader);
 			RenderTexture rt1, rt2;
 			
-			int wDownSample = (int)((float)_srcTexture.width/Mathf.Pow(2, _downSample));
-			int hDownSample = (int)((float)_srcTexture.height/Mathf.Pow(2, _downSample));
+			int wDownSample = (int)(_srcTexture.width/Mathf.Pow(2, _downSample));
+			int hDownSample = (int)(_srcTexture.height/Mathf.Pow(2, _downSample));
 			
 			if(wDownSample < 4) wDownSample = 4;
 			if(hDownSample < 4) hDownSample = 4;
