@@ -1,5 +1,4 @@
 using UnityEngine;
-using VacuumShaders.MeshMaterializer.Internal;
 
 namespace VacuumShaders.MeshMaterializer
 {
