@@ -310,7 +310,7 @@ namespace VacuumShaders.MeshMaterializer
 				return;
 			}
 
-			//CREATE DEFUALT STARTING TEXTURE TO CLEAR RENDERTEXTURE
+			//CREATE DEFAULT STARTING TEXTURE TO CLEAR RENDERTEXTURE
 			Texture2D tex = new Texture2D(2,2, TextureFormat.ARGB32, false);
 			tex.SetPixels(new Color[]{Color.clear,Color.clear,
 				Color.clear,Color.clear});
